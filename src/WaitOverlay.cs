@@ -70,9 +70,9 @@ public sealed class WaitOverlay : FrameworkElement
 		const double inset = CornerThickness / 2;
 		// The thin inner bracket sits just inside the thick one: 5 + 1 + 1 = 7.
 		const double detailInset = CornerThickness + CornerDetailGap + CornerDetailThickness / 2;
-		// The floor of 2 keeps the inner bracket from collapsing or inverting in very small
-		// windows.
-		var detailLength = Math.Max(2, cornerLength - detailInset);
+		// The floor keeps each inner arm at least 2 long past its bend at 7, so the inner bracket
+		// doesn't collapse or invert in very small windows.
+		var detailLength = Math.Max(detailInset + 2, cornerLength - detailInset);
 
 		DrawCorner(drawingContext, inset, inset, cornerLength - inset, inset, inset, cornerLength - inset, CornerPen);
 		DrawCorner(drawingContext, detailInset, detailInset, detailLength, detailInset, detailInset, detailLength, CornerDetailPen);
