@@ -31,7 +31,7 @@ public sealed class WaitOverlay : FrameworkElement
 	/// </summary>
 	public WaitOverlay()
 	{
-		((Freezable)AccentBrush).Freeze();
+		AccentBrush.Freeze();
 		// Decorative only: clicks pass through to whatever is underneath.
 		IsHitTestVisible = false;
 		// Redraws every frame so the scan bar moves. The handler is removed on Unload so a
